@@ -303,7 +303,19 @@ new FeatureTypes[,]{{FeatureTypes.Empty, FeatureTypes.Empty, FeatureTypes.Empty,
 
     Debug.LogError("FAILED TO CREATE MAP!");
 
-    return defaultMaps[UnityEngine.Random.Range(0, defaultMaps.Count)];
+    // The presets are written a row of y at a time, as printMap logs them, so they are turned to
+    // [x, y] as PopulateMap reads them.
+    FeatureTypes[,] preset = defaultMaps[UnityEngine.Random.Range(0, defaultMaps.Count)];
+    FeatureTypes[,] turned = new FeatureTypes[preset.GetLength(1), preset.GetLength(0)];
+    for (int x = 0; x < turned.GetLength(0); x++)
+    {
+      for (int y = 0; y < turned.GetLength(1); y++)
+      {
+        turned[x, y] = preset[y, x];
+      }
+    }
+
+    return turned;
   }
 
   /// <summary>
