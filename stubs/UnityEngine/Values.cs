@@ -67,11 +67,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     public struct Vector3Int : System.IEquatable<Vector3Int>
@@ -115,11 +110,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return System.HashCode.Combine(x, y, z);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("({0}, {1}, {2})", x, y, z);
         }
     }
 
