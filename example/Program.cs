@@ -47,7 +47,7 @@ public static class Program
                 default: scriptPath = args[i]; break;
             }
         }
-        List<string[]> script = new List<string[]>();
+        List<(float seconds, string name, float value)> script = new List<(float, string, float)>();
         if (scriptPath != null)
         {
             foreach (string line in File.ReadAllLines(scriptPath))
@@ -55,12 +55,12 @@ public static class Program
                 string[] words = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 3)
                 {
-                    script.Add(words);
+                    script.Add((float.Parse(words[0], CultureInfo.InvariantCulture), words[1], float.Parse(words[2], CultureInfo.InvariantCulture)));
                 }
             }
         }
 
-        script = script.OrderBy(words => float.Parse(words[0], CultureInfo.InvariantCulture)).ToList();
+        script = script.OrderBy(input => input.seconds).ToList();
         Console.SetOut(new TimedWriter(Console.Out));
         EngineHost.RegisterScene(0, Scene.Build);
         startTime = Time.time;
@@ -86,16 +86,15 @@ public static class Program
         int loads = Scene.loads;
         while (Time.time - startTime < seconds && EngineHost.quitCount == quits && Scene.loads == loads)
         {
-            for (; next < script.Count && float.Parse(script[next][0], CultureInfo.InvariantCulture) <= Time.time - startTime + FrameTime; next++)
+            for (; next < script.Count && script[next].seconds <= Time.time - startTime + FrameTime; next++)
             {
-                float value = float.Parse(script[next][2], CultureInfo.InvariantCulture);
-                if (Enum.TryParse(script[next][1], out KeyCode key))
+                if (Enum.TryParse(script[next].name, out KeyCode key))
                 {
-                    EngineHost.SetKey(key, value > 0);
+                    EngineHost.SetKey(key, script[next].value > 0);
                 }
                 else
                 {
-                    EngineHost.SetAxis(script[next][1], value);
+                    EngineHost.SetAxis(script[next].name, script[next].value);
                 }
             }
             EngineHost.Step(FrameTime);

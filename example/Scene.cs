@@ -73,10 +73,10 @@ public static class Scene
         danceScreen.player2Bee = Child("YellowDancer", dance, new Vector3(3, 0, 0)).transform;
         danceScreen.player1Bee.gameObject.AddComponent<Animator>();
         danceScreen.player2Bee.gameObject.AddComponent<Animator>();
-        danceScreen.p1Sword = Icon("RedSword", dance, new Vector3(-4, 2, 0));
-        danceScreen.p1Shield = Icon("RedShield", dance, new Vector3(-2, 2, 0));
-        danceScreen.p2Sword = Icon("YellowSword", dance, new Vector3(2, 2, 0));
-        danceScreen.p2Shield = Icon("YellowShield", dance, new Vector3(4, 2, 0));
+        danceScreen.p1Sword = Icon("RedSword", dance, linear, new Vector3(-4, 2, 0));
+        danceScreen.p1Shield = Icon("RedShield", dance, linear, new Vector3(-2, 2, 0));
+        danceScreen.p2Sword = Icon("YellowSword", dance, linear, new Vector3(2, 2, 0));
+        danceScreen.p2Shield = Icon("YellowShield", dance, linear, new Vector3(4, 2, 0));
         audience = new CrowdBee[4];
         for (int i = 0; i < audience.Length; i++)
         {
@@ -171,12 +171,12 @@ public static class Scene
     }
 
     // A hidden icon that grows when shown and hides itself again.
-    static GameObject Icon(string name, GameObject parent, Vector3 localPosition)
+    static GameObject Icon(string name, GameObject parent, AnimationCurve curve, Vector3 localPosition)
     {
         GameObject icon = Child(name, parent, localPosition);
         icon.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
         TweenScale grow = icon.AddComponent<TweenScale>();
-        grow.animationCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+        grow.animationCurve = curve;
         grow.duration = 0.2f;
         grow.startScale = Vector3.one * 0.5f;
         grow.endScale = Vector3.one;

@@ -3,12 +3,17 @@ using Xunit;
 
 public class TransitionTests
 {
-    [Fact]
-    public void ZoomingInEndsAtTheHiveTimesMinusFourAndEveryTweenReplaysFromItsStart()
+    static SceneTransition ShowMap()
     {
         Game.Load();
         Scene.mapScreen.gameObject.SetActive(true);
-        SceneTransition transition = SceneTransition.instance;
+        return SceneTransition.instance;
+    }
+
+    [Fact]
+    public void ZoomingInEndsAtTheHiveTimesMinusFourAndEveryTweenReplaysFromItsStart()
+    {
+        SceneTransition transition = ShowMap();
         Transform view = transition.zoomInPositionTween.transform;
         SpriteRenderer mapCover = transition.fadeInMapTween.GetComponent<SpriteRenderer>();
 
@@ -32,9 +37,7 @@ public class TransitionTests
     [Fact]
     public void ZoomingOutStartsWhereZoomingInEndedUntilTheHiveIsReset()
     {
-        Game.Load();
-        Scene.mapScreen.gameObject.SetActive(true);
-        SceneTransition transition = SceneTransition.instance;
+        SceneTransition transition = ShowMap();
         Transform view = transition.zoomOutPositionTween.transform;
 
         transition.StartZoomIn(new Vector3(1, 2, 0));
