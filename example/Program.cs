@@ -113,6 +113,10 @@ class ScreenPrinter
 
     public void Draw()
     {
+        // The menu's toggles show what the GameController holds.
+        GameController game = Scene.gameController;
+        Scene.menu.GetComponent<Text>().text = "Bee Dance  [Best of " + (2 * game.numRoundWinsNeeded - 1) + "]  [" + (game.inputsOnlyOnBeats ? "x" : " ")
+            + "] Inputs only on beats  [" + (game.attacksAllowed ? "x" : " ") + "] Attacks allowed  [Start]";
         foreach (Text text in Scene.texts)
         {
             string name = text.gameObject.name;

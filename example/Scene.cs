@@ -64,7 +64,7 @@ public static class Scene
         flash.target = ui.countdown;
         flash.flashColor = new Color(1, 0.8f, 0, 1);
         ui.playerScores = new Text[] { AddText("Red", canvas, ""), AddText("Yellow", canvas, "") };
-        menu = AddText("Menu", canvas, "Bee Dance  [Best of 1 | 3 | 5]  [x] Inputs only on beats  [x] Attacks allowed  [Start]").gameObject;
+        menu = AddText("Menu", canvas, "").gameObject;
 
         // The dance screen: both dancing bees, their sword and shield icons and the crowd.
         GameObject dance = new GameObject("DanceScreen");

@@ -15,20 +15,32 @@ public class ExampleTests
         {
             root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
         }
+        string text = Run("--rounds", "1", "--seed", "1", Path.Combine(root, "example", "game.txt"));
+        int win = text.IndexOf("Result: Red Wins the Game!");
+        Assert.True(win > 0, text);
+        Assert.True(text.IndexOf("Menu: Bee Dance  [Best of 5]  [x] Inputs only on beats  [x] Attacks allowed", win) > win, text);
+    }
+
+    [Fact]
+    public void TheMenuShowsTheOptionsThatTheTogglesSet()
+    {
+        string text = Run("--rounds", "1", "--off-beat", "--no-attacks", "--seconds", "0");
+        Assert.Contains("Menu: Bee Dance  [Best of 1]  [ ] Inputs only on beats  [ ] Attacks allowed", text);
+    }
+
+    static string Run(params string[] args)
+    {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            Program.Main(new[] { "--rounds", "1", "--seed", "1", Path.Combine(root, "example", "game.txt") });
+            Program.Main(args);
         }
         finally
         {
             Console.SetOut(console);
         }
-        string text = output.ToString();
-        int win = text.IndexOf("Result: Red Wins the Game!");
-        Assert.True(win > 0, text);
-        Assert.True(text.IndexOf("Menu: Bee Dance", win) > win);
+        return output.ToString();
     }
 }
