@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class DanceScreenController : MonoBehaviour
 {
-    private bool afterCountdown = true;
+    private bool afterCountdown = false;
     public bool debugStart = false;
     public float transitionWaitTime = 1;
     public GameObject timeUpIndicator;
@@ -92,8 +92,8 @@ public class DanceScreenController : MonoBehaviour
 
         if (doCountdown)
         {
-            // afterCountdown is not cleared here, so the countdown relies on EndDanceInput having
-            // set it to false at the end of the previous phase.
+            // afterCountdown is not cleared here, so the countdown relies on it starting false and
+            // on EndDanceInput having set it to false at the end of the previous phase.
             UpdateCountDown(startingCountDownVal);
         }
         else
@@ -486,14 +486,14 @@ public class DanceScreenController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shifting by half a beat before rounding makes each slot run from one beat to the next,
-    /// rather than being centred on a beat. At 0.5 s per beat with no offset, times 0.9 and 1.1
-    /// round to 2 and 3, which are different slots.
+    /// Rounding makes each slot run from half a beat before a beat to half a beat after it, so it
+    /// is centred on the beat. At 0.5 s per beat with no offset, times 0.9 and 1.1 both round to
+    /// 2, which is one slot.
     /// </summary>
     bool DoesPlayerStillHaveInputForThisBeat(float playerLastInputTime)
     {
         float secondsPerBeat = 60 / GameController.GetGameController().musicBPM;
-        float secondsOffset = GameController.GetGameController().musicTimeOffset + secondsPerBeat / 2;
+        float secondsOffset = GameController.GetGameController().musicTimeOffset;
 
         int last = Mathf.RoundToInt((playerLastInputTime + secondsOffset) / secondsPerBeat);
         int current = Mathf.RoundToInt((GetSceneTime() + secondsOffset) / secondsPerBeat);
@@ -501,14 +501,14 @@ public class DanceScreenController : MonoBehaviour
     }
 
     /// <summary>
-    /// A half-beat shift is added here as well, so currentOffset is measured from a point half a
-    /// beat away from where CheckForBeat counts beats. The window is the post allowance after that
-    /// point plus the pre allowance before the next one, which is 0.75 of each beat in total.
+    /// currentOffset is measured from the beat where CheckForBeat counts beats. The window is the
+    /// post allowance after that beat plus the pre allowance before the next one, which is 0.75 of
+    /// each beat in total.
     /// </summary>
     bool IsWithinBeatWindow()
     {
         float secondsPerBeat = 60 / GameController.GetGameController().musicBPM;
-        float secondsOffset = GameController.GetGameController().musicTimeOffset + secondsPerBeat / 2;
+        float secondsOffset = GameController.GetGameController().musicTimeOffset;
 
         float postBeatAllowanceInSeconds = secondsPerBeat * postBeatAllowanceInBeats;
         float preBeatAllowanceInSeconds = secondsPerBeat * preBeatAllowanceInBeats;

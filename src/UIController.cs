@@ -29,6 +29,7 @@ public class UIController : MonoBehaviour
 
     public void SetTimerActive(bool active)
     {
+        timerWindow.enabled = active;
         timeBarFill.enabled = active;
         timer.enabled = active;
     }
@@ -39,7 +40,7 @@ public class UIController : MonoBehaviour
         timer.text = timeToDisplay >= 0 ? string.Format("{0:00.00}", timeToDisplay) : "00.00";
         // The bar is 150 wide at zero and 1500 at full time. For example, 5 of 10 seconds gives
         // 150 + 675 = 825, with the height kept at 30.
-        timeBarFill.rectTransform.sizeDelta = new Vector2(150 + (timeToDisplay/totalTime * 1350), 30);
+        timeBarFill.rectTransform.sizeDelta = new Vector2(150 + ((timeToDisplay >= 0 ? timeToDisplay : 0)/totalTime * 1350), 30);
     }
 
     public void SetResultActive(bool active)

@@ -12,9 +12,9 @@ public class BeatClockTests
         Game.RunUntil(() => Scene.ui.countdown.enabled);
     }
 
-    static void PushBetweenBeats(string axis, float value)
+    static void PushBeforeNextBeat(string axis, float value)
     {
-        Game.RunToBeat(Mathf.FloorToInt(Time.timeSinceLevelLoad / Game.Beat) + 0.5f);
+        Game.RunToBeat(Mathf.FloorToInt(Time.timeSinceLevelLoad / Game.Beat) + 0.8f);
         Game.Push(axis, value);
     }
 
@@ -58,15 +58,17 @@ public class BeatClockTests
     }
 
     [Fact]
-    public void TheCountdownKeepsInputShutUntilGo()
+    public void TheCountdownKeepsInputShutUntilTheBeatAfterThree()
     {
-        StartFirstDanceTurn();
-        PushBetweenBeats("P1Horizontal", 1);
-        Game.RunUntil(() => Scene.ui.countdown.text == "2");
-        PushBetweenBeats("P1Vertical", 1);
+        Game.Load();
+        Scene.danceScreen.StartDanceInput(5, true);
+        PushBeforeNextBeat("P1Horizontal", 1);
+        Game.RunUntil(() => Scene.ui.countdown.text == "3");
+        Game.Push("P1Vertical", -1);
+        PushBeforeNextBeat("P1Vertical", 1);
         Game.RunUntil(() => Scene.ui.countdown.text == "GO!");
-        PushBetweenBeats("P1Horizontal", -1);
+        Game.Push("P1Horizontal", -1);
 
-        Assert.Equal(new[] { DanceInput.left }, Scene.danceScreen.p1Inputs);
+        Assert.Equal(new[] { DanceInput.down, DanceInput.left }, Scene.danceScreen.p1Inputs);
     }
 }

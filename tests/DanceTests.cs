@@ -31,13 +31,13 @@ public class DanceTests
     public void OnlyAPushInsideTheBeatWindowCountsAndOnlyOneABeat()
     {
         StartWarmUp(true, true);
-        Game.RunToBeat(8);
+        Game.RunToBeat(8.5f);
         Game.Push("P1Horizontal", 1);
-        Game.RunToBeat(8.3f);
-        Game.Push("P1Horizontal", -1);
         Game.RunToBeat(8.7f);
+        Game.Push("P1Horizontal", -1);
+        Game.RunToBeat(9.2f);
         Game.Push("P1Vertical", 1);
-        Game.RunToBeat(9.5f);
+        Game.RunToBeat(10);
         Game.Push("P1Attack", 1);
 
         Assert.Equal(new[] { DanceInput.left, DanceInput.attack }, Scene.danceScreen.p1Inputs);
