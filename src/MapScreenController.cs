@@ -214,7 +214,7 @@ public class MapScreenController : MonoBehaviour
 
 
             bool playerOneAttacking = false, playerOneDefending = false;
-            bool playerTwoAttacking = false, playerTwoDefending = false; ;
+            bool playerTwoAttacking = false, playerTwoDefending = false;
 
             // A stunned player's input never counts as an attack or a defence.
             if (index < playerOneInputs.Count && playerOneStuns <= 0)

@@ -67,7 +67,7 @@ public class TakeScreenshots : MonoBehaviour
         {
             // Take the screenshot
             CaptureScreenshot(nameBuilder, nameFormat, path, superSize, pauseDuringCapture);
-        };
+        }
     }
 
     /// <summary>
