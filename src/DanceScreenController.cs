@@ -602,9 +602,7 @@ public class DanceScreenController : MonoBehaviour
             lastBeat = currentBeat;
         }
 
-        // This subtracts the pre allowance rather than the post allowance. The two are currently
-        // equal.
-        int currentBeatPost = Mathf.FloorToInt(((GetSceneTime() + secondsOffset) / secondsPerBeat) - preBeatAllowanceInBeats);
+        int currentBeatPost = Mathf.FloorToInt(((GetSceneTime() + secondsOffset) / secondsPerBeat) - postBeatAllowanceInBeats);
         if (lastPostBeat != currentBeatPost && currentBeatPost == lastPreBeat)
         {
             if (lastPostBeat + 1 == currentBeatPost)
