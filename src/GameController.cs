@@ -229,7 +229,7 @@ public class GameController : MonoBehaviour
 		ui.SetTimerActive(false);
 		yield return new WaitForSeconds(3);
 
-		yield return mapScreen.ExecuteMapTurn(danceScreen.p1Inputs, danceScreen.p2Inputs, actionTime, countdown, maxStepTime);
+		yield return mapScreen.ExecuteMapTurn(playerOneInputs, playerTwoInputs, actionTime, countdown, maxStepTime);
 		GameStatus status = mapScreen.GameStatus();
 		if (status == GameStatus.Ongoing)
 		{
