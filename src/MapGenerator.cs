@@ -503,7 +503,7 @@ new FeatureTypes[,]{{FeatureTypes.Empty, FeatureTypes.Empty, FeatureTypes.Empty,
       int destX = dest[0];
       int destY = dest[1];
 
-      bool isChild = false;
+      bool onPath = false;
 
       // Counts how often each cell has been the end of a chosen path. Capping this at n bounds the
       // search and still leaves room for up to n different routes through any cell.
@@ -531,34 +531,34 @@ new FeatureTypes[,]{{FeatureTypes.Empty, FeatureTypes.Empty, FeatureTypes.Empty,
       }
 
       //Check each direction the path could go if not in the way.
-      List<int[]> path = new List<int[]>();
+      List<int[]> neighbours = new List<int[]>();
 
       // Neighbours are added in the order left, down, right, up. This order decides which of
       // several equal-length paths is found first.
       if (destX > 0)
       {
-        path.Add(new int[] { destX - 1, destY });
+        neighbours.Add(new int[] { destX - 1, destY });
       }
 
       if (destY > 0)
       {
-        path.Add(new int[] { destX, destY - 1 });
+        neighbours.Add(new int[] { destX, destY - 1 });
       }
 
       if (destX + 1 < map.GetLength(0))
       {
-        path.Add(new int[] { destX + 1, destY });
+        neighbours.Add(new int[] { destX + 1, destY });
       }
 
       if (destY + 1 < map.GetLength(1))
       {
-        path.Add(new int[] { destX, destY + 1 });
+        neighbours.Add(new int[] { destX, destY + 1 });
       }
 
-      foreach (int[] chosen in path)
+      foreach (int[] neighbour in neighbours)
       {
-        int testX = chosen[0];
-        int testY = chosen[1];
+        int testX = neighbour[0];
+        int testY = neighbour[1];
 
 
         // Only Obstacle blocks movement. Slow, Start and Goal cells are walkable and cost the same
@@ -568,24 +568,24 @@ new FeatureTypes[,]{{FeatureTypes.Empty, FeatureTypes.Empty, FeatureTypes.Empty,
           continue;
         }
 
-        isChild = false;
+        onPath = false;
 
         // Rejects a cell already on this path, so a path never loops back on itself.
-        foreach (int[] childNode in chosenPath)
+        foreach (int[] pathCell in chosenPath)
         {
-          if (childNode[0] == testX && childNode[1] == testY)
+          if (pathCell[0] == testX && pathCell[1] == testY)
           {
-            isChild = true;
+            onPath = true;
             break;
           }
         }
 
-        if (!isChild)
+        if (!onPath)
         {
           // Copies the list of cells, not the cell arrays. Sibling paths share their common
           // prefix.
           List<int[]> newChild = new List<int[]>(chosenPath);
-          newChild.Add(chosen);
+          newChild.Add(neighbour);
           child.Remove(newChild);
           child.Add(newChild);
         }
